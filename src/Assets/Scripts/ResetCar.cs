@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ResetCar : MonoBehaviour 
+{
+	void OnTriggerEnter(Collider other)
+	{
+		GameManager.instance.RescueButton();
+	}
+}

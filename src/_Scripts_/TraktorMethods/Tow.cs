@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class Tow : MonoBehaviour
+{
+	public GameObject carToEvacuate;
+	
+	void OnTriggerEnter (Collider other)
+	{
+		if (other.tag == "CarToEvacuate") {
+			carToEvacuate = other.gameObject;
+		}
+	}
+
+	void OnTriggerExit (Collider other)
+	{
+		if (other.tag == "CarToEvacuate") {
+			carToEvacuate = null;
+		}
+	}
+}
