@@ -19,6 +19,10 @@ public class SeederController : MonoBehaviour
     {
         seedInstrument = GameManager.instance.fieldsController.GetInstrumentOfType(TraktorInstrumentType.Feeder_Container);
         seedAnimator = seedInstrument.gameObject.GetComponent<Animator>();
+        seedTrigger = seedInstrument.transform.Find("WorkTrigger").GetComponent<Collider>();
+        seedButton = GetComponent<Button>();
+        seedButton.onClick.AddListener(SeederButtonHandler);
+        GameManager.instance.fieldsController.TrailerUnpluged += TrailerUnplugedHandler;
     }
 
     private void TrailerUnplugedHandler()

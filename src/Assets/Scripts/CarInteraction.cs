@@ -266,7 +266,7 @@ public class CarInteraction : MonoBehaviour
                         if (FieldsController.instance.currentInstrument.type == TraktorInstrumentType.Water_Container 
                             && FieldsController.instance.CurrentTrailerCapacity != FieldsController.instance.CurrentTrailerMaxCapacity)
                         {
-                            FieldsController.instance.Water(-1);
+                            FieldsController.instance.Water(int.MaxValue);
 
                             GameManager.instance.popupInfo.Show("Full water!");
                         }

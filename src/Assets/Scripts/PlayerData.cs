@@ -438,6 +438,11 @@ public class PlayerData : MonoBehaviour
 
             Debug.Log("<b>File saved at: </b>" + Application.persistentDataPath + savePath);
 
+            if (SceneManager.GetActiveScene().name == "game" && FieldsController.instance != null)
+            {
+                FieldsController.instance.SaveFields();
+            }
+
             // Сохраняем данные в GameData
             GameData gd = new GameData
             {
@@ -451,6 +456,7 @@ public class PlayerData : MonoBehaviour
                 menuSteeringChoose = menuSteeringChoose,
                 cars = playerCars,
                 trailers = playerTrailers,
+                fields = fieldInfos,
                 currentCar = 0,
                 currentTrailer = 0,
             };

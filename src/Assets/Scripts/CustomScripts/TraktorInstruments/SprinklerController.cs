@@ -18,7 +18,16 @@ public class SprinklerController : MonoBehaviour {
 	private Collider triggerSprinkler;
 	private List<Collider> colliders;
 	// Use this for initialization
-	void Start () {}
+	void Start () {
+		sprinklerButton = GetComponent<Button>();
+		sprinklerInstrument = GameManager.instance.fieldsController.GetInstrumentOfType(TraktorInstrumentType.Water_Container);
+		sprinklerAnimator = sprinklerInstrument.GetComponent<Animator>();
+		triggerSprinkler = sprinklerInstrument.transform.Find("WorkTrigger").GetComponent<Collider>();
+		colliders = new List<Collider>(triggerSprinkler.GetComponentsInChildren<Collider>(true));
+		colliders.Remove(triggerSprinkler);
+		sprinklerButton.onClick.AddListener(SpinklerButtonHandler);
+		GameManager.instance.fieldsController.TrailerUnpluged += TrailerUnplugedHandler;
+	}
 
 	private void TrailerUnplugedHandler()
 	{

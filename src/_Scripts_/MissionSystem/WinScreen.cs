@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class WinScreen : MonoBehaviour
+{
+    public Text rewardText;
+
+    public void Show(int reward)
+    {
+        gameObject.SetActive(true);
+        rewardText.text = reward.ToString();
+        GameManager.instance.taskController.AddGold(reward);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CarEvacuation : MonoBehaviour
+{
+	public EvacuationState State { get; set; }
+}
