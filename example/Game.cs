@@ -154,8 +154,10 @@ public class Game
         Say("music: " + (music.isPlaying ? music.clip.name : "none"));
         Say("time scale: " + Time.timeScale);
         Say("on screen:");
-        foreach (var text in Screen()) Say($"  {Engine.Path(text.gameObject)}: {text.text}");
+        foreach (var text in Screen()) Say($"  {Name(text)}: {text.text}");
     }
+
+    static string Name(Text text) => text.transform.parent == null ? text.name : text.transform.parent.name + "/" + text.name;
 
     static IEnumerable<Text> Screen() => Object.FindObjectsOfType<Text>().Where(t => t.text != "");
 
@@ -165,7 +167,7 @@ public class Game
         var now = Screen().ToDictionary(t => t, t => t.text);
         foreach (var pair in now)
             if (!onScreen.TryGetValue(pair.Key, out var before) || before != pair.Value)
-                Say($"  [{Engine.Path(pair.Key.gameObject)}] {pair.Value}");
+                Say($"  [{Name(pair.Key)}] {pair.Value}");
         onScreen = now;
     }
 }
