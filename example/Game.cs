@@ -36,8 +36,9 @@ public class Game
         return text;
     }
 
+    // An object by its name or the end of its path, such as Feeder/TrailerZone.
     public GameObject Find(string name) =>
-        Engine.Objects.FirstOrDefault(g => Engine.Path(g) == name) ?? Engine.Objects.FirstOrDefault(g => g.name == name);
+        Engine.Objects.FirstOrDefault(g => Engine.Path(g) == name || Engine.Path(g).EndsWith("/" + name));
 
     public string Run(string line)
     {

@@ -140,8 +140,12 @@ public static class Scene
         var sellButton = MakeButton("SellButton", commonGUI.transform, "Sell", false);
         var fuelButton = MakeButton("FuelButton", commonGUI.transform, "", false);
         var repairButton = MakeButton("RepairButton", commonGUI.transform, "", false);
-        MakeButton("SprinklerButton", rccCanvas.transform, "Sprinkler").gameObject.AddComponent<SprinklerController>();
-        MakeButton("SeederButton", rccCanvas.transform, "Seeder").gameObject.AddComponent<SeederController>();
+        var sprinkler = MakeButton("SprinklerButton", rccCanvas.transform, "Sprinkler").gameObject.AddComponent<SprinklerController>();
+        sprinkler.workState = new Sprite { name = "work" };
+        sprinkler.driveState = new Sprite { name = "drive" };
+        var seeder = MakeButton("SeederButton", rccCanvas.transform, "Seeder").gameObject.AddComponent<SeederController>();
+        seeder.workState = sprinkler.workState;
+        seeder.driveState = sprinkler.driveState;
         var slider = Make("Slider", rccCanvas.transform).AddComponent<Slider>();
         Make("Fill Area", slider.transform);
         slider.gameObject.AddComponent<SliderKostil>();
@@ -270,9 +274,10 @@ public static class Scene
         Station("Start", CarEvents.Start, 0, 20);
         Station("Water", CarEvents.Water, 20, 20);
         var paddock = Station("Paddock", CarEvents.Paddock, 40, 40).AddComponent<Paddock>();
-        var cow = Engine.Asset(Make("Cow"));
+        var cow = Make("Cow");
         cow.AddComponent<NavMeshAgent>();
         cow.AddComponent<Animator>();
+        Engine.Asset(cow);
         var animals = Make("PaddockAnimals", paddock.transform).AddComponent<AnimalSpawner>();
         animals.spawnOnStart = true;
         animals.countMax = 3;
@@ -359,7 +364,7 @@ public static class Scene
         // Props: the tree and the winch, the car with logs and the tow truck, the barn door, the pool, the level objects.
         var trees = Make("Trees", null, 30, -30);
         var tree = Make("Tree", trees.transform, tag: "Tree");
-        Box(tree, false).enabled = false;
+        Box(tree, false);
         Make("Branches", trees.transform);
         var breakSound = tree.AddComponent<AudioSource>();
         var winch = Make("Winch", null, 30, -30);
@@ -386,11 +391,13 @@ public static class Scene
         levelObjects.setActiveObj = new GameObject[8];
         levelObjects.setActiveObj[3] = sign;
         levelObjects.setInactiveObj = Enumerable.Range(0, 8).Select(i => new SetObjActiveOnLevel.InactiveObjects { objects = i == 3 ? new[] { blocker } : new GameObject[0] }).ToArray();
-        var barrel = Engine.Asset(Make("Barrel"));
+        var barrel = Make("Barrel");
+        barrel.AddComponent<MeshRenderer>();
+        Engine.Asset(barrel);
         var replacer = Make("Replacer").AddComponent<ObjectReplacer>();
         replacer.prefab = barrel;
         replacer.toReplace = new[] { Make("Crate1", null, 5, -5), Make("Crate2", null, 7, -5) };
-        Make("MainCamera", null, 0, -10).AddComponent<SmoothLookAt>().target = tractor.transform;
+        Make("MainCamera", null, 20, 0).AddComponent<SmoothLookAt>().target = tractor.transform;
 
         // What the inspector links on the managers.
         fields.plugUnplugInstrument = plugButton;
