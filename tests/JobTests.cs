@@ -184,6 +184,7 @@ public class JobTests : Play
     {
         Start("free");
         var log = new StringWriter();
+        var stderr = System.Console.Error;
         System.Console.SetError(log);
         foreach (var (place, message) in new[] { ("Garage", "You can’t buy any vehicles right now"), ("Train", "You can’t use this object right now."),
             ("Bakery", "You can’t make any bread right now"), ("Grainary", "You can’t store any grain right now"), ("CantBuyField", "You can’t buy this field right now") })
@@ -192,6 +193,7 @@ public class JobTests : Play
             Assert.Equal(message, Popup);
             ClearPopup();
         }
+        System.Console.SetError(stderr);
         Assert.Contains("interstitial", log.ToString());
         Assert.Equal("industrial_zones", AudioManager.instance.backgroundSource.clip.name);
         Do("enter Forest");
