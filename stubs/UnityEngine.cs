@@ -311,8 +311,8 @@ namespace UnityEngine
             Time.unscaledDeltaTime = FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
-            var live = Live();
-            foreach (var mb in live.Where(m => !m.started)) { mb.started = true; if (mb.isActiveAndEnabled) Call(mb, "Start"); }
+            foreach (var mb in Live().Where(m => !m.started))
+                if (mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }
             if (Time.timeScale > 0)
             {
                 Time.fixedDeltaTime = FrameTime;
