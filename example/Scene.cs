@@ -17,6 +17,10 @@ public static class Scene
         return g;
     }
 
+    // Sets a private [SerializeField] field, as the inspector does.
+    static void Inspect(Component script, string field, object value) =>
+        script.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(script, value);
+
     static BoxCollider Box(GameObject g, bool trigger = true, float size = 4)
     {
         var c = g.AddComponent<BoxCollider>();
@@ -132,7 +136,7 @@ public static class Scene
         Label("TaskTextLabel", taskText.transform);
         MakeButton("TaskOK", taskText.transform, "OK").onClick.AddListener(() => { taskText.SetActive(false); gameManager.Play(); });
         var textManager = Make("TextManager", canvas).AddComponent<TextManager>();
-        typeof(TextManager).GetField("textObject", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(textManager, taskText);
+        Inspect(textManager, "textObject", taskText);
 
         var commonGUI = Make("CommonGUI", canvas);
         var rccCanvas = Make("RccCanvas", commonGUI.transform);
@@ -291,7 +295,7 @@ public static class Scene
         var levels = new[] { "LowerLevel", "UpperLevel", "CurrentLevel" }.Select(n => Make(n, container.transform).transform).ToArray();
         levels[1].localPosition = new Vector3(0, 2, 0);
         foreach (var (name, t) in new[] { ("lowerLevel", levels[0]), ("upperLevel", levels[1]), ("currentLevel", levels[2]) })
-            typeof(CargoContainer).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(cargoContainer, t);
+            Inspect(cargoContainer, name, t);
         var rescuePoint = Make("RescuePoint", null, 0, 10).transform;
         Box(Make("MapEdge", null, 500, 500)).gameObject.AddComponent<ResetCar>();
         Box(Make("LoseTrigger", null, -50, 50)).gameObject.AddComponent<LoseTrigger>();
@@ -312,8 +316,7 @@ public static class Scene
         foreach (var (cp, next) in new[] { (checkpoint1, checkpoint2), (checkpoint2, finish) })
         {
             Box(cp);
-            var c = cp.AddComponent<Checkpoint>();
-            typeof(Checkpoint).GetField("newTarget", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(c, next.transform);
+            Inspect(cp.AddComponent<Checkpoint>(), "newTarget", next.transform);
         }
         var arrow = Make("Arrow").transform;
         var taskController = Make("TaskController").AddComponent<TaskController>();
