@@ -438,7 +438,7 @@ public class PlayerData : MonoBehaviour
 
             Debug.Log("<b>File saved at: </b>" + Application.persistentDataPath + savePath);
 
-            if (SceneManager.GetActiveScene().name == "game" && FieldsController.instance != null)
+            if (SceneManager.GetActiveScene().name == "game")
             {
                 FieldsController.instance.SaveFields();
             }
