@@ -339,6 +339,10 @@ public class JobTests : Play
         Assert.False(Get<MeshRenderer>("Target").enabled);
         Do("exit Target");
         Assert.True(Get<MeshRenderer>("Target").enabled);
+
+        Start("campaign", "3");
+        Assert.True(Shown("SellSign"));
+        Assert.False(Shown("RoadBlock"));
     }
 
     [Fact]
