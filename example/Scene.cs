@@ -328,7 +328,7 @@ public static class Scene
         taskController.arrow = arrow;
         taskController.tasks = new[]
         {
-            NewTask("Drive through the checkpoints to the finish in 30 seconds", 5, checkpoint1.transform, 100),
+            NewTask("Drive through the checkpoints to the finish", 5, checkpoint1.transform, 100),
             NewTask("Your tank is almost empty: refuel at the gas station", 0, null, 150, ItemType.Refuel),
             NewTask("Your tractor is broken: repair it at the workshop", 0, null, 150, ItemType.Repaired),
             NewTask("Sell the boxes in your trailer at the shop", 0, null, 200, ItemType.Sold, TraktorInstrumentType.E8041_Container),
