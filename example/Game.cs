@@ -44,6 +44,9 @@ public class Game
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return Output();
+        // A command that lacks its objects gets the list of commands.
+        int needed = words[0] == "hit" ? 3 : words[0] == "show" || words[0] == "quit" ? 1 : 2;
+        if (words.Length < needed) words = new[] { "help" };
         var named = words.Skip(1).Take(words[0] == "menu" ? 1 : 2).FirstOrDefault(n => Find(n) == null);
         if (named != null && words[0] != "wait")
         {
@@ -60,7 +63,8 @@ public class Game
             case "click": Click(Find(words[1])); break;
             case "menu": Menu(Find(words[1]), string.Join(" ", words.Skip(2))); break;
             case "wait":
-                Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                if (!float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) goto default;
+                Engine.Run(seconds);
                 Say($"{words[1]} s passed");
                 ReportScreen();
                 return Output();

@@ -8,7 +8,7 @@ public static class Program
         var game = new Game(args);
         Console.Write(game.Output());
         string line;
-        while ((line = Console.ReadLine()) != null && !game.Quitted)
+        while (!game.Quitted && (line = Console.ReadLine()) != null)
         {
             Console.Write(game.Run(line));
         }

@@ -284,7 +284,6 @@ public static class Scene
         Engine.Asset(cow);
         var animals = Make("PaddockAnimals", paddock.transform).AddComponent<AnimalSpawner>();
         animals.spawnOnStart = true;
-        animals.countMax = 3;
         animals.listAnimalData.Add(new AnimalSpawner.AnimalData { count = 3, prefab = cow });
         Make("PaddockController").AddComponent<PaddockController>().listPaddock.Add(paddock);
         Box(Make("SellPoint", null, 60, 20)).gameObject.AddComponent<CargoSellPoint>();
@@ -369,6 +368,7 @@ public static class Scene
         var tree = Make("Tree", trees.transform, tag: "Tree");
         Box(tree, false);
         Make("Branches", trees.transform);
+        Make("Crown", trees.transform);
         var breakSound = tree.AddComponent<AudioSource>();
         var winch = Make("Winch", null, 30, -30);
         Box(winch);

@@ -135,6 +135,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string methodName;
         internal float wait;
         internal int lastFrame;
         internal bool done;
@@ -160,8 +161,17 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName) =>
-            StartCoroutine((IEnumerator)Engine.Method(GetType(), methodName).Invoke(this, null));
+        public Coroutine StartCoroutine(string methodName)
+        {
+            Coroutine co = StartCoroutine((IEnumerator)Engine.Method(GetType(), methodName).Invoke(this, null));
+            co.methodName = methodName;
+            return co;
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            foreach (var co in Engine.routines.Where(c => c.owner == this && c.methodName == methodName)) co.done = true;
+        }
 
         public void StopCoroutine(IEnumerator routine)
         {

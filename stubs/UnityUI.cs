@@ -20,6 +20,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T>> calls = new List<UnityAction<T>>();
         public void AddListener(UnityAction<T> call) => calls.Add(call);
+        public void RemoveListener(UnityAction<T> call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T arg) { foreach (var c in calls.ToArray()) c(arg); }
     }

@@ -34,13 +34,23 @@ public class JobTests : Play
         Start("free");
         Assert.Equal(1000, PlayerData.Gold);
         Assert.Equal(0, Trailer(TraktorInstrumentType.Feeder_Container).Capacity);
+
+        Do("quit");
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "playerDatav0_2.dat"), "not a save");
+        Start("free");
+        Assert.Equal(3, PlayerData.instance.playerTrailers.Length);
+        Assert.Equal(100, PlayerData.Fuel);
     }
 
     [Fact]
     public void PlugButtonHitchesTheTrailerFacingTheTractorAndUnhitchesIt()
     {
         Start("free");
-        Do("goto Feeder");
+        var spriteless = new GameObject("SpritelessZone");
+        spriteless.transform.SetParent(Get("Feeder").transform);
+        new GameObject("HighlightTrailer").transform.SetParent(spriteless.transform);
+        spriteless.AddComponent<TrailerZoneChecker>();
+        Do("wait 0.1", "goto Feeder");
         Assert.False(Shown("PlugButton"));
         Do("stay Feeder/TrailerZone");
         Assert.True(Shown("PlugButton"));
@@ -49,6 +59,7 @@ public class JobTests : Play
         Assert.True(Shown("FeederGUI"));
         Assert.Equal("0%", Get<Text>("FeederGUI/ContainerPercentage").text);
         Assert.False(Get("Feeder/TrailerZone/HighlightTrailer").activeSelf);
+        Assert.False(Get("SpritelessZone/HighlightTrailer").activeSelf);
 
         Do("click PlugButton");
         Assert.Null(FieldsController.instance.CurrentTrailer);
@@ -61,7 +72,11 @@ public class JobTests : Play
     {
         Start("free");
         Hitch("Feeder");
+        PlayerData.Gold = 269;
         Do("enter Shop");
+        Assert.Contains("BuyFeeds can't be clicked", Do("click BuyFeeds"));
+        PlayerData.Gold = 1000;
+        Do("exit Shop", "enter Shop");
         Assert.True(Shown("ShopWindow"));
         Assert.False(Shown("RccCanvas"));
         Assert.Equal(0, Time.timeScale);
@@ -93,6 +108,7 @@ public class JobTests : Play
         Assert.Equal("Sold for 700", Popup);
         Assert.Equal(0, Trailer(TraktorInstrumentType.E8041_Container).Capacity);
         Assert.Equal(1, GameManager.instance.taskController.Sold);
+        Assert.True(GameManager.instance.playerCar.rcc.engineRunning);
     }
 
     [Fact]
@@ -129,6 +145,7 @@ public class JobTests : Play
     public void WaterPointFillsTheWaterTank()
     {
         Start("free");
+        Assert.DoesNotContain("Exception", Logged("enter Water Feeder"));
         Hitch("UF1801_watering");
         ClearPopup();
         Do("enter Water UF1801_watering", "wait 2.1");
@@ -183,18 +200,15 @@ public class JobTests : Play
     public void BuildingsSayWhyTheyCantBeUsedAndAreasSwitchTheMusic()
     {
         Start("free");
-        var log = new StringWriter();
-        var stderr = System.Console.Error;
-        System.Console.SetError(log);
+        string log = "";
         foreach (var (place, message) in new[] { ("Garage", "You can’t buy any vehicles right now"), ("Train", "You can’t use this object right now."),
             ("Bakery", "You can’t make any bread right now"), ("Grainary", "You can’t store any grain right now"), ("CantBuyField", "You can’t buy this field right now") })
         {
-            Do("enter " + place);
+            log += Logged("enter " + place);
             Assert.Equal(message, Popup);
             ClearPopup();
         }
-        System.Console.SetError(stderr);
-        Assert.Contains("interstitial", log.ToString());
+        Assert.Contains("interstitial", log);
         Assert.Equal("industrial_zones", AudioManager.instance.backgroundSource.clip.name);
         Do("enter Forest");
         Assert.Equal("forest", AudioManager.instance.backgroundSource.clip.name);
@@ -205,15 +219,19 @@ public class JobTests : Play
     [Fact]
     public void CampaignMissionIsSetUpDoneAndPaidOnTheWinScreen()
     {
+        Start("free");
+        Do("goto Forest", "quit");
         Start("campaign", "1");
         Assert.Equal(20, PlayerData.Fuel);
         Assert.Equal("Your tank is almost empty: refuel at the gas station", Get<Text>("TaskTextLabel").text);
         Do("enter Refilling", "click FuelButton", "click TaskOK", "enter Finish");
         Assert.True(Shown("WinScreen"));
         Assert.Equal("150", Get<Text>("WinReward").text);
-        Assert.Equal(1000 - 70 + 150, PlayerData.Gold);
+        Assert.Equal(2000 - 70 + 150, PlayerData.Gold);
         Assert.Equal(2, PlayerData.highestLevel);
-        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "playerDatav0_2.dat")));
+
+        Start("free");
+        Assert.Equal(Get("Forest").transform.position, Get("HeadTracktor").transform.position);
     }
 
     [Fact]
@@ -232,8 +250,20 @@ public class JobTests : Play
         Assert.True(Shown("TaskGiver2"));
         Assert.False(Shown("LoggingTruck/LogTrailer/TruckLog1"));
         Assert.False(Get("TaskGiver1/TaskGiver1Marker").activeSelf);
+        var towLog = Engine.New<Task>();
+        towLog.description = "Tow the log";
+        towLog.setObjectsActiveForTask.objects = new[] { Get("Log") };
+        var giver = Get<TaskGiver>("TaskGiver1");
+        giver.chooseRandomly = true;
+        giver.randomMissionContainer = new[] { towLog };
         Do("wait 300");
         Assert.True(Get("TaskGiver1/TaskGiver1Marker").activeSelf);
+
+        Vector3 logPosition = Get("Log").transform.position;
+        Do("enter TaskGiver1", "click TaskOK");
+        Get("Log").transform.position = Vector3.zero;
+        Do("enter Finish", "wait 0.1");
+        Assert.Equal(logPosition, Get("Log").transform.position);
     }
 
     [Fact]
@@ -267,6 +297,8 @@ public class JobTests : Play
         Assert.Equal(new Vector3(33, 0, 31), field.fieldCells[4, 2].transform.position);
         FieldsController.instance.SetAllCellsTo("Field", FieldState.Seeded);
         Assert.All(field.fieldCells.Cast<FieldCell>(), c => Assert.True(c.seeded.activeSelf));
+        FieldsController.instance.SetAllCellsTo(FieldState.ReadyToBeHarvested);
+        Assert.All(field.fieldCells.Cast<FieldCell>(), c => Assert.Equal(FieldState.ReadyToBeHarvested, c.cellInfo.state));
     }
 
     [Fact]
@@ -278,6 +310,12 @@ public class JobTests : Play
         var before = animals.listAnimals.Select(a => a.transform.position).ToArray();
         Do("wait 20");
         Assert.Contains(animals.listAnimals, a => a.transform.position != before[animals.listAnimals.IndexOf(a)]);
+        animals.ClearSpawn();
+        Assert.DoesNotContain("Exception", Logged("wait 0.1"));
+
+        var crates = Get<BoxSpawner>("E8041/Crates");
+        crates.Spawn(5);
+        Assert.Equal(5, crates._listObj.Count);
 
         Buy("E8041", "Animals");
         FieldsController.instance.Telega(Products.Animal, -13);
@@ -311,6 +349,10 @@ public class JobTests : Play
         Assert.False(Get("Slider/Fill Area").activeSelf);
         slider.value = 0.5f;
         Assert.True(Get("Slider/Fill Area").activeSelf);
+        slider.gameObject.SetActive(false);
+        slider.gameObject.SetActive(true);
+        slider.value = 0.01f;
+        Assert.False(Get("Slider/Fill Area").activeSelf);
 
         Get("FPSController").SetActive(true);
         Assert.True(Shown("PlayerCanvas"));
@@ -351,6 +393,7 @@ public class JobTests : Play
         Start("free");
         Do("enter Winch Tree");
         Assert.Equal(2000, Get<Rigidbody>("Tree").mass);
+        Assert.Equal(new[] { "Tree" }, Get("Trees").transform.Cast<Transform>().Select(t => t.name));
         Assert.True(GameManager.instance.treeBreak.isPlaying);
         Do("wait 5.1");
         Assert.Null(Get<Rigidbody>("Tree"));

@@ -42,6 +42,17 @@ public abstract class Play : IDisposable
         Do("enter Shop", "click Buy" + item, "exit Shop", "wait 2.1");
     }
 
+    // Runs the commands and returns what the game logged meanwhile.
+    protected string Logged(params string[] commands)
+    {
+        var log = new StringWriter();
+        TextWriter stderr = Console.Error;
+        Console.SetError(log);
+        try { Do(commands); }
+        finally { Console.SetError(stderr); }
+        return log.ToString();
+    }
+
     // Lets the popup fade, so that the next one can show.
     protected void ClearPopup() => Do("wait 4.1");
 }

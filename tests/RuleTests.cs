@@ -154,6 +154,11 @@ public class RuleTests : Play
         Assert.False(Shown("Checkpoint1"));
         Do("enter Checkpoint2");
         Assert.Equal(Get("Finish").transform.position, target.position);
+
+        GameManager.instance.taskController.StopUseArrow();
+        Get("Arrow").SetActive(false);
+        Do("wait 0.1");
+        Assert.False(Shown("Arrow"));
     }
 
     [Theory]
@@ -189,6 +194,14 @@ public class RuleTests : Play
         Do("hit Log Terrain");
         Assert.True(Shown("LostLogMessage"));
         Assert.True(Shown("LoseScreen"));
+    }
+
+    [Fact]
+    public void ACommandWithoutItsObjectsOrNumberGetsTheListOfCommands()
+    {
+        Start("free");
+        Assert.Contains("commands:", game.Run("hit Tree"));
+        Assert.StartsWith("commands:", game.Run("wait soon"));
     }
 
     [Fact]

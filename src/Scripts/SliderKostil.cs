@@ -1,15 +1,18 @@
 using UnityEngine.UI;
 using UnityEngine;
+using UnityEngine.Events;
 
 //делает якобы закругленный край слайдера
 public class SliderKostil : MonoBehaviour
 {
-	void Start ()
+	UnityAction<float> hideEdge;
+
+	void OnEnable ()
 	{
 		var fillArea = transform.FindChild("Fill Area");
 		var slider = GetComponent<Slider>();
 
-		slider.onValueChanged.AddListener((val) =>
+		hideEdge = (val) =>
 		{
 			if (val < 0.02)
 			{
@@ -19,12 +22,13 @@ public class SliderKostil : MonoBehaviour
 			{
 				fillArea.gameObject.SetActive(true);
 			}
-		});
+		};
+		slider.onValueChanged.AddListener(hideEdge);
 	}
 
 	void OnDisable()
 	{
 		var slider = GetComponent<Slider>();
-		slider.onValueChanged.RemoveAllListeners();
+		slider.onValueChanged.RemoveListener(hideEdge);
 	}
 }

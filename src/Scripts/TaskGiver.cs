@@ -51,6 +51,8 @@ public class TaskGiver : MonoBehaviour
 		{
 			var missionNumber = UnityEngine.Random.Range (0, randomMissionContainer.Length);
 			task = randomMissionContainer [missionNumber];
+			initialObjectPositions = Array.ConvertAll(task.setObjectsActiveForTask.objects, o => o.transform.position);
+			initialObjectQuaternions = Array.ConvertAll(task.setObjectsActiveForTask.objects, o => o.transform.rotation);
 		}
 	}
 

@@ -263,7 +263,8 @@ public class CarInteraction : MonoBehaviour
                 case CarEvents.Water:
                     {
                         GameManager.instance.ShowRateUs();
-                        if (FieldsController.instance.currentInstrument.type == TraktorInstrumentType.Water_Container 
+                        if (FieldsController.instance.currentInstrument != null
+                            && FieldsController.instance.currentInstrument.type == TraktorInstrumentType.Water_Container 
                             && FieldsController.instance.CurrentTrailerCapacity != FieldsController.instance.CurrentTrailerMaxCapacity)
                         {
                             FieldsController.instance.Water(int.MaxValue);

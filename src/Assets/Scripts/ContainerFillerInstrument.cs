@@ -41,7 +41,7 @@ public class ContainerFillerInstrument : MonoBehaviour
             }
 
         }
-        else
+        else if (other.CompareTag(CONTAINER_TAG))
         {
             particles.Stop();
         }

@@ -56,15 +56,21 @@ public class FieldCell : MonoBehaviour
                 {
                     ChooseSeed(fieldRef.fieldInfo.type);
                 }
-                plantedSeed.SetActive(true);
+                if (plantedSeed)
+                {
+                    plantedSeed.SetActive(true);
+                }
                 break;
             case FieldState.ReadyToBeHarvested:
                 if (plantedSeed == null)
                 {
                     ChooseSeed(fieldRef.fieldInfo.type);
                 }
-                plantedSeed.SetActive(true);
-                plantedSeed.transform.localScale = Vector3.one;
+                if (plantedSeed)
+                {
+                    plantedSeed.SetActive(true);
+                    plantedSeed.transform.localScale = Vector3.one;
+                }
                 break;
             default:
                 break;
@@ -103,6 +109,7 @@ public class FieldCell : MonoBehaviour
         ground.SetActive(false);
         seeded.SetActive(false);
         groundWet.SetActive(false);
+        fertilized.SetActive(false);
 
         wheatGrass.SetActive(false);
     }
@@ -123,7 +130,7 @@ public class FieldCell : MonoBehaviour
 
         ChangeStateTo(FieldState.PlantGrowing);
 
-        while (plantedSeed.transform.localScale.y < 1f)
+        while (plantedSeed && plantedSeed.transform.localScale.y < 1f)
         {
             plantedSeed.transform.localScale += Vector3.up * 0.05f;
             yield return wfs;

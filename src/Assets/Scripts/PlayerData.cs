@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 #region Classes
@@ -161,6 +162,27 @@ public class PlayerCar
         brakeUpgrade = 1;
         steerUpgrade = 1;
         current = false;
+    }
+}
+
+// Lets the save's reader make only the types that GameData holds.
+public class GameDataBinder : SerializationBinder
+{
+    static readonly Type[] types =
+    {
+        typeof(GameData), typeof(PlayerCar), typeof(PlayerTrailer), typeof(List<FieldInformation>), typeof(FieldInformation),
+        typeof(FieldCellInformation), typeof(Vector3Serializer), typeof(QuaternionSerializer), typeof(Paddock.PaddockData),
+        typeof(CarType), typeof(TraktorInstrumentType), typeof(Cargo), typeof(Products), typeof(FieldState)
+    };
+
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+        Type type = types.FirstOrDefault(t => t.FullName == typeName);
+        if (type == null)
+        {
+            throw new SerializationException("Unexpected type in the save: " + typeName);
+        }
+        return type;
     }
 }
 
@@ -487,10 +509,10 @@ public class PlayerData : MonoBehaviour
 
             if (carPositions != null && carPositions.Length > 0)
             {
-                gd.carPositions = new Vector3Serializer[GameManager.instance.cars.Length];
-                gd.carRotations = new QuaternionSerializer[GameManager.instance.cars.Length];
-                gd.trailerPositions = new Vector3Serializer[FieldsController.instance.instrumentTransforms.Length];
-                gd.trailerRotations = new QuaternionSerializer[FieldsController.instance.instrumentTransforms.Length];
+                gd.carPositions = new Vector3Serializer[playerCars.Length];
+                gd.carRotations = new QuaternionSerializer[playerCars.Length];
+                gd.trailerPositions = new Vector3Serializer[playerTrailers.Length];
+                gd.trailerRotations = new QuaternionSerializer[playerTrailers.Length];
 
                 for (int i = 0; i < playerCars.Length; i++)
                 {
@@ -537,8 +559,20 @@ public class PlayerData : MonoBehaviour
             using (FileStream fs = File.Open(Application.persistentDataPath + savePath, FileMode.Open))
             {
                 BinaryFormatter bf = new BinaryFormatter();
+                bf.Binder = new GameDataBinder();
 
-                GameData gd = (GameData)bf.Deserialize(fs);
+                GameData gd;
+                try
+                {
+                    gd = (GameData)bf.Deserialize(fs);
+                }
+                catch (Exception e)
+                {
+                    // The file is corrupt: start with the initial data
+                    Debug.LogError("The save can't be read: " + e.Message);
+                    Initialize();
+                    return;
+                }
 
                 playerLevel = gd.playerLevel;
                 missionLevel = gd.missionLevel;
@@ -552,6 +586,10 @@ public class PlayerData : MonoBehaviour
                 currentCar = gd.currentCar;
                 playerTrailers = gd.trailers;
                 fieldInfos = gd.fields;
+                carPositions = gd.carPositions;
+                carRotations = gd.carRotations;
+                trailerPositions = gd.trailerPositions;
+                trailerRotations = gd.trailerRotations;
                 PlayerCar pc = GetCurrentCar();
                 if (pc != null)
                 {

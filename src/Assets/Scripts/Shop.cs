@@ -155,7 +155,8 @@ public class Shop : MonoBehaviour
 	{
 		if (FieldsController.instance.currentInstrument.type == instrumentType 
             && Check() 
-		    && FieldsController.instance.CurrentTrailerCapacity < FieldsController.instance.CurrentTrailerMaxCapacity)
+		    && FieldsController.instance.CurrentTrailerCapacity < FieldsController.instance.CurrentTrailerMaxCapacity
+		    && PlayerData.Gold >= GetPrice(product))
         {
             return true;
         }

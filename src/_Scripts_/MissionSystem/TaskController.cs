@@ -373,11 +373,11 @@ public class TaskController : MonoBehaviour
     }
     public void UseArrow()
     {
-        StartCoroutine(SetUpArrow());
+        StartCoroutine("SetUpArrow");
     }
     public void StopUseArrow()
     {
-        StopCoroutine(SetUpArrow());
+        StopCoroutine("SetUpArrow");
     }
     private IEnumerator SetUpArrow()
     {
@@ -457,7 +457,7 @@ public class TaskController : MonoBehaviour
     }
     void OnDrawGizmos()
     {
-        Gizmos.color = new Color(255, 0, 0, 128);
+        Gizmos.color = new Color(1f, 0f, 0f, 0.5f);
         Gizmos.DrawSphere(transform.position, currentTask.radius);
     }
     public void CompleteMission()

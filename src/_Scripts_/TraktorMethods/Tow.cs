@@ -13,7 +13,7 @@ public class Tow : MonoBehaviour
 
 	void OnTriggerExit (Collider other)
 	{
-		if (other.tag == "CarToEvacuate") {
+		if (other.tag == "CarToEvacuate" && other.gameObject == carToEvacuate) {
 			carToEvacuate = null;
 		}
 	}

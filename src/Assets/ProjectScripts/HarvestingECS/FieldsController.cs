@@ -463,10 +463,12 @@ public class FieldsController : MonoBehaviour
         {
             Debug.LogWarning("CurrentTrailerMaxCapacity равна нулю.");
             CurrentTrailerMaxCapacity = 3000;
+            CurrentTrailerCapacity = (int)nextCapacity;
         }
         else if (!previousValue.Equals(nextCapacity))
         {
-            DOTween.To(x => SetValue(waterCapacity, x, CurrentTrailerMaxCapacity, "{0:D}%"),
+            int maxCapacity = CurrentTrailerMaxCapacity;
+            DOTween.To(x => SetValue(waterCapacity, x, maxCapacity, "{0:D}%"),
                 previousValue, nextCapacity, 2);
             CurrentTrailerCapacity = (int)nextCapacity;
         }
@@ -505,10 +507,12 @@ public class FieldsController : MonoBehaviour
         {
             Debug.LogWarning("CurrentTrailerMaxCapacity равна нулю.");
             CurrentTrailerMaxCapacity = 3000;
+            CurrentTrailerCapacity = (int)nextCapacity;
         }
         else if (!previousValue.Equals(nextCapacity))
         {
-            DOTween.To(x => SetValue(feededCapacity, x, CurrentTrailerMaxCapacity, "{0:D}%"),
+            int maxCapacity = CurrentTrailerMaxCapacity;
+            DOTween.To(x => SetValue(feededCapacity, x, maxCapacity, "{0:D}%"),
                 previousValue, nextCapacity, 2);
             CurrentTrailerCapacity = (int) nextCapacity;
         }
@@ -564,7 +568,7 @@ public class FieldsController : MonoBehaviour
         GameManager.instance.popupInfo.Show("Sold for " + CountCargoValue());
         CurrentTrailerCapacity = 0;
 
-        GameManager.instance.playerCar.rcc.KillOrStartEngine();
+        GameManager.instance.playerCar.rcc.engineRunning = true;
         GameManager.instance.playerCar.GetComponent<Rigidbody>().isKinematic = false;
 
         if (GameManager.instance.taskController) GameManager.instance.taskController.Sold++;

@@ -32,7 +32,7 @@ public class TraktorInstrument : MonoBehaviour
     {
         GetComponent<Rigidbody>().isKinematic = true;
         yield return new WaitForSeconds(1);
-        if (GameManager.instance.fieldsController.currentInstrument.type == type)
+        if (GameManager.instance.fieldsController.currentInstrument != null && GameManager.instance.fieldsController.currentInstrument.type == type)
             GetComponent<Rigidbody>().isKinematic = false;
     }
 

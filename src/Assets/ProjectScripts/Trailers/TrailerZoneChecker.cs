@@ -49,13 +49,19 @@ public class TrailerZoneChecker : MonoBehaviour
             PlayerData.GameRegime == GameRegime.Free)
         {
             _highlightObj.SetActive(true);
-            _sr.enabled = true;
+            if (_sr != null)
+            {
+                _sr.enabled = true;
+            }
         }
     }
 
     private void FieldsController_TrailerPluged() {
         _highlightObj.SetActive(false);
-        _sr.enabled = false;
+        if (_sr != null)
+        {
+            _sr.enabled = false;
+        }
     }
 
 

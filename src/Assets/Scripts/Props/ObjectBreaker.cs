@@ -21,7 +21,7 @@ public class ObjectBreaker : MonoBehaviour
             }
             other.gameObject.GetComponent<Collider>().enabled = true;
             var siblingIndex = other.gameObject.transform.GetSiblingIndex();
-            for (var i = 0; i < other.gameObject.transform.parent.GetChildCount(); i++)
+            for (var i = other.gameObject.transform.parent.GetChildCount() - 1; i >= 0; i--)
             {
                 if (siblingIndex != i)
                 {

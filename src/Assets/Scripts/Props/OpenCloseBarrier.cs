@@ -7,7 +7,7 @@ public class OpenCloseBarrier : MonoBehaviour
     {
         if (other.tag == "Player")
         {
-            StopCoroutine(CloseBarrier());
+            StopAllCoroutines();
             StartCoroutine(OpenBarrier());
         }
     }
@@ -21,7 +21,7 @@ public class OpenCloseBarrier : MonoBehaviour
     {
         if (other.tag == "Player")
         {
-            StopCoroutine(OpenBarrier());
+            StopAllCoroutines();
             StartCoroutine(CloseBarrier());
         }
     }

@@ -8,6 +8,7 @@ public class PlayerAnimSounds : MonoBehaviour
     {
         AudioManager.instance.StopSoundClip();
         AudioManager.instance.PlaySoundClip("hydraulic", true);
+        StopAllCoroutines();
         StartCoroutine(StopHydraulicCr(1));
     }
 
@@ -15,6 +16,7 @@ public class PlayerAnimSounds : MonoBehaviour
     {
         AudioManager.instance.StopSoundClip();
         AudioManager.instance.PlaySoundClip("hydraulic", true);
+        StopAllCoroutines();
         StartCoroutine(StopHydraulicCr(10));
     }
 

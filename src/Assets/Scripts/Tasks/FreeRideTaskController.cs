@@ -23,13 +23,15 @@ public class FreeRideTaskController : MonoBehaviour
 
         taskGivers = FindObjectsOfType<TaskGiver>();
         taskController = FindObjectOfType<TaskController>();
-        arrow = taskController.arrow;
-        arrow.gameObject.SetActive(false);
 
         if (taskController == null)
         {
             Debug.LogError("There is no \"TaskController\" in FreeRideTaskController Component");
+            return;
         }
+        arrow = taskController.arrow;
+        arrow.gameObject.SetActive(false);
+
         if (taskGivers == null)
         {
             Debug.LogError("In free ride there is no one who gives tasks, add some \"TaskGiver\" components");
@@ -195,7 +197,7 @@ public class FreeRideTaskController : MonoBehaviour
     {
         if (CurrentTask == null) return;
 
-        Gizmos.color = new Color(00, 255, 0, 128);
+        Gizmos.color = new Color(0f, 1f, 0f, 0.5f);
         Gizmos.DrawSphere(transform.position, CurrentTask.radius);
     }
 

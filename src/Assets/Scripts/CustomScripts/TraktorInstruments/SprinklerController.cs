@@ -77,7 +77,7 @@ public class SprinklerController : MonoBehaviour {
 		if (!sprinklerAnimator.GetBool(SPRINKLE_ANIM_STATE))
 		{
 			sprinklerButton.image.overrideSprite = workState;
-			ParticleSystem[] systems = GameManager.instance.fieldsController.currentInstrument.GetComponentsInChildren<ParticleSystem>();
+			ParticleSystem[] systems = sprinklerInstrument.GetComponentsInChildren<ParticleSystem>();
 			for(int i = 0; i < systems.Length; i++)
 			{
 				systems[i].Stop();
@@ -85,7 +85,7 @@ public class SprinklerController : MonoBehaviour {
 		}
 		else
 		{
-			ParticleSystem[] systems = GameManager.instance.fieldsController.currentInstrument.GetComponentsInChildren<ParticleSystem>();
+			ParticleSystem[] systems = sprinklerInstrument.GetComponentsInChildren<ParticleSystem>();
 			for(int i = 0; i < systems.Length; i++)
 			{
 				systems[i].loop = true;

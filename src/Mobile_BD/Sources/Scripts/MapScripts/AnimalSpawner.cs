@@ -290,7 +290,7 @@ public class AnimalSpawner : MonoBehaviour, ILimitedObject
 			{
 				for (int ii=0; ii<curAnimalData.count; ii++)
 				{
-					if (realCount < _count)
+					if (_count == -1 || realCount < _count)
 					{
 						realCount++;
 
@@ -333,6 +333,7 @@ public class AnimalSpawner : MonoBehaviour, ILimitedObject
 		}
 
 		listAnimals.Clear();
+		countAnimals = 0;
 		listObj = new List<GameObject>();
 	}
 

@@ -62,7 +62,7 @@ public class BoxSpawner : MonoBehaviour, ILimitedObject
 			{
 				for(int z=0; z<limits.z; z++)
 				{
-					if (countMax != -1 && currentCount < countMax)
+					if (_count == -1 || currentCount < _count)
 					{
 						currentCount++;
 
