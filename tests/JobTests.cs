@@ -229,6 +229,7 @@ public class JobTests : Play
         Assert.Equal("150", Get<Text>("WinReward").text);
         Assert.Equal(2000 - 70 + 150, PlayerData.Gold);
         Assert.Equal(2, PlayerData.highestLevel);
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "playerDatav0_2.dat")));
 
         Start("free");
         Assert.Equal(Get("Forest").transform.position, Get("HeadTracktor").transform.position);
