@@ -169,11 +169,11 @@ public class Shop : MonoBehaviour
         switch (product)
         {
             case Products.Feeds:
-                var currentTarilerF = PlayerData.instance.playerTrailers.FirstOrDefault(i => i.type == TraktorInstrumentType.Feeder_Container);
+                var currentTrailerF = PlayerData.instance.playerTrailers.FirstOrDefault(i => i.type == TraktorInstrumentType.Feeder_Container);
 
                 int priceF = GetPrice(Products.Feeds);
                 PlayerData.Gold -= priceF;
-                currentTarilerF.product = product;
+                currentTrailerF.product = product;
                 GetShopButton(product).interactable = false;
                 CloseShop();
                 FieldsController.instance.Feeded(int.MaxValue);
@@ -184,11 +184,11 @@ public class Shop : MonoBehaviour
                 }
                 break;
             case Products.Animal:
-                var currentTarilerA = PlayerData.instance.playerTrailers.FirstOrDefault(i => i.type == TraktorInstrumentType.E8041_Container);
+                var currentTrailerA = PlayerData.instance.playerTrailers.FirstOrDefault(i => i.type == TraktorInstrumentType.E8041_Container);
 
                 int priceA = GetPrice(Products.Animal);
                 PlayerData.Gold -= priceA;
-                currentTarilerA.product = product;
+                currentTrailerA.product = product;
                 GetShopButton(product).interactable = false;
                 CloseShop();
                 FieldsController.instance.Telega(Products.Animal, int.MaxValue);

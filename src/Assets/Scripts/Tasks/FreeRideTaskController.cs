@@ -73,11 +73,11 @@ public class FreeRideTaskController : MonoBehaviour
         {
             SetInactiveAfterSubtask(CurrentTask);
             CurrentTaskGiver.ResetTask();
-            var playerCartype = PlayerData.instance.GetCurrentCar().type;
+            var playerCarType = PlayerData.instance.GetCurrentCar().type;
 
             foreach (var tg in taskGivers)
             {
-                if (tg.task.carType == playerCartype)
+                if (tg.task.carType == playerCarType)
                 {
                     tg.gameObject.SetActive(true);
                 }

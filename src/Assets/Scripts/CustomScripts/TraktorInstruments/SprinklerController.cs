@@ -25,7 +25,7 @@ public class SprinklerController : MonoBehaviour {
 		triggerSprinkler = sprinklerInstrument.transform.Find("WorkTrigger").GetComponent<Collider>();
 		colliders = new List<Collider>(triggerSprinkler.GetComponentsInChildren<Collider>(true));
 		colliders.Remove(triggerSprinkler);
-		sprinklerButton.onClick.AddListener(SpinklerButtonHandler);
+		sprinklerButton.onClick.AddListener(SprinklerButtonHandler);
 		GameManager.instance.fieldsController.TrailerUnpluged += TrailerUnplugedHandler;
 	}
 
@@ -33,10 +33,10 @@ public class SprinklerController : MonoBehaviour {
 	{
 		if(sprinklerAnimator.GetBool(SPRINKLE_ANIM_STATE))
 		{
-			SpinklerButtonHandler();
+			SprinklerButtonHandler();
 		}
 	}
-	private void SpinklerButtonHandler() 
+	private void SprinklerButtonHandler() 
 	{
 		sprinklerAnimator.SetBool(SPRINKLE_ANIM_STATE, !sprinklerAnimator.GetBool(SPRINKLE_ANIM_STATE));
 
