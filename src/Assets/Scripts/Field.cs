@@ -238,7 +238,7 @@ public class Field : MonoBehaviour
         fieldInfo.cells = new FieldCellInformation[fieldCellLengthX, fieldCellLengthZ];
         fieldInfo.bought = tempField.bought;
 
-        bool alreadyInPointsWasBuilded = transform.childCount > 10 ? true : false;
+        bool alreadyInPointsWasBuilded = transform.childCount > 10;
 
         for (int i = 0; i < fieldCellLengthX; i++)
         {
@@ -285,7 +285,7 @@ public class Field : MonoBehaviour
     void BuildUpField()
     {
 
-        bool alreadyInPointsWasBuilded = transform.childCount > 10 ? true : false;
+        bool alreadyInPointsWasBuilded = transform.childCount > 10;
 
         fieldInfo.fieldName = name;
 

@@ -486,8 +486,8 @@ public class PlayerData : MonoBehaviour
             PlayerCar pc = GetCurrentCar();
             if (pc != null)
             {
-                GetCurrentCar().tankVolume = Fuel;
-                GetCurrentCar().durability = Durability;
+                pc.tankVolume = Fuel;
+                pc.durability = Durability;
             }
 
             if (SceneManager.GetActiveScene().name == "game" && GameRegime == GameRegime.Free)
@@ -593,8 +593,8 @@ public class PlayerData : MonoBehaviour
                 PlayerCar pc = GetCurrentCar();
                 if (pc != null)
                 {
-                    Fuel = GetCurrentCar().tankVolume;
-                    Durability = GetCurrentCar().durability;
+                    Fuel = pc.tankVolume;
+                    Durability = pc.durability;
                 }
 
                 if (SceneManager.GetActiveScene().name == "game" && GameRegime == GameRegime.Free && GameManager.instance != null)

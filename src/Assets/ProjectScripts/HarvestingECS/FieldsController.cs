@@ -613,19 +613,19 @@ public class FieldsController : MonoBehaviour
         Field[] fields = FindObjectsOfType<Field>();
 
         PlayerData.instance.fieldInfos.Clear();
-        for (int num = 0; num < fields.Length; num++)
+        for (int fieldIndex = 0; fieldIndex < fields.Length; fieldIndex++)
         {
-            PlayerData.instance.fieldInfos.Add(fields[num].fieldInfo);
-            for (int i = 0; i < fields[num].fieldInfo.cells.GetLength(0); i++)
+            PlayerData.instance.fieldInfos.Add(fields[fieldIndex].fieldInfo);
+            for (int i = 0; i < fields[fieldIndex].fieldInfo.cells.GetLength(0); i++)
             {
-                for (int j = 0; j < fields[num].fieldInfo.cells.GetLength(1); j++)
+                for (int j = 0; j < fields[fieldIndex].fieldInfo.cells.GetLength(1); j++)
                 {
-                    PlayerData.instance.fieldInfos[num].cells[i, j].state =
-                        fields[num].fieldCells[i, j].cellInfo.state;
+                    PlayerData.instance.fieldInfos[fieldIndex].cells[i, j].state =
+                        fields[fieldIndex].fieldCells[i, j].cellInfo.state;
                 }
             }
 
-            PlayerData.instance.fieldInfos[num].bought = fields[num].fieldInfo.bought;
+            PlayerData.instance.fieldInfos[fieldIndex].bought = fields[fieldIndex].fieldInfo.bought;
         }
     }
 

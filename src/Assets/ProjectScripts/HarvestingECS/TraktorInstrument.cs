@@ -12,7 +12,7 @@ public class TraktorInstrument : MonoBehaviour
         var currentInstrumentJoint = GetComponent<ConfigurableJoint>();
         if (currentInstrumentJoint)
         {
-            jointConnectedAnchorSettings = GetComponent<ConfigurableJoint>().connectedAnchor;
+            jointConnectedAnchorSettings = currentInstrumentJoint.connectedAnchor;
         }
     }
 
