@@ -12,24 +12,24 @@ public class MonoPull : MonoBehaviour {
 		public bool active;
 	}
 
-	Dictionary<string, List<PullNode>> hash;
-	Dictionary<string, GameObject> aux;
+	Dictionary<string, List<PullNode>> pools;
+	Dictionary<string, GameObject> templates;
 
 	public void Init()
 	{
 		Instance = this;
-		hash = new Dictionary<string, List<PullNode>>();
-		aux = new Dictionary<string, GameObject>();
+		pools = new Dictionary<string, List<PullNode>>();
+		templates = new Dictionary<string, GameObject>();
 
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			var childTransform = transform.GetChild(i);
-			hash.Add(childTransform.name, new List<PullNode>());
-			aux.Add(childTransform.name, childTransform.GetChild(0).gameObject);
+			pools.Add(childTransform.name, new List<PullNode>());
+			templates.Add(childTransform.name, childTransform.GetChild(0).gameObject);
 
 			for (int j = 1; j < childTransform.childCount; j++)
 			{
-				hash[childTransform.name].Add(
+				pools[childTransform.name].Add(
 					new PullNode()
                     {
                         obj = childTransform.GetChild(j).gameObject
@@ -41,7 +41,7 @@ public class MonoPull : MonoBehaviour {
 
     public GameObject Pop(string key)
     {
-        var node = hash[key].Find(x => !x.active);
+        var node = pools[key].Find(x => !x.active);
 
         if (node == null)
             node = Extend(key);
@@ -54,24 +54,24 @@ public class MonoPull : MonoBehaviour {
 
     public void Return(GameObject obj, string key)
     {
-        var node = hash[key].Find(x => x.obj == obj);
+        var node = pools[key].Find(x => x.obj == obj);
 		node.active = false;
 		node.obj.SetActive(false);
     }
 
     public void Return(GameObject obj)
     {
-        var pair = hash.First(x => x.Value.Find(y => y.obj == obj) != null);
+        var pair = pools.First(x => x.Value.Find(y => y.obj == obj) != null);
         Return(obj, pair.Key);
     }
 
 	PullNode Extend(string key)
 	{
-		GameObject extendObj = Instantiate(aux[key]);
-		extendObj.transform.SetParent(aux[key].transform.parent);
+		GameObject extendObj = Instantiate(templates[key]);
+		extendObj.transform.SetParent(templates[key].transform.parent);
 
 		PullNode node = new PullNode() { obj = extendObj };
-		hash[key].Add(node);
+		pools[key].Add(node);
 
 		return node;
 	}
