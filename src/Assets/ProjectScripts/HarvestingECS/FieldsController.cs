@@ -463,19 +463,18 @@ public class FieldsController : MonoBehaviour
         {
             Debug.LogWarning("CurrentTrailerMaxCapacity равна нулю.");
             CurrentTrailerMaxCapacity = 3000;
-            CurrentTrailerCapacity = (int)nextCapacity;
         }
         else if (!previousValue.Equals(nextCapacity))
         {
             int maxCapacity = CurrentTrailerMaxCapacity;
             DOTween.To(x => SetValue(waterCapacity, x, maxCapacity, "{0:D}%"),
                 previousValue, nextCapacity, 2);
-            CurrentTrailerCapacity = (int)nextCapacity;
         }
         else
         {
             waterCapacity.text = Mathf.RoundToInt((100f * CurrentTrailerCapacity) / CurrentTrailerMaxCapacity) + "%";
         }
+        CurrentTrailerCapacity = (int)nextCapacity;
 
         if (CurrentTrailerCapacity == 0 && !_messageEmptyWaterBlocker &&
             currentInstrument != null && currentInstrument.type == TraktorInstrumentType.Water_Container &&
@@ -507,19 +506,18 @@ public class FieldsController : MonoBehaviour
         {
             Debug.LogWarning("CurrentTrailerMaxCapacity равна нулю.");
             CurrentTrailerMaxCapacity = 3000;
-            CurrentTrailerCapacity = (int)nextCapacity;
         }
         else if (!previousValue.Equals(nextCapacity))
         {
             int maxCapacity = CurrentTrailerMaxCapacity;
             DOTween.To(x => SetValue(feededCapacity, x, maxCapacity, "{0:D}%"),
                 previousValue, nextCapacity, 2);
-            CurrentTrailerCapacity = (int) nextCapacity;
         }
         else
         {
             feededCapacity.text = Mathf.RoundToInt((100f * CurrentTrailerCapacity) / CurrentTrailerMaxCapacity) + "%";
         }
+        CurrentTrailerCapacity = (int) nextCapacity;
 
         ChangeVisual(Products.Feeds, TraktorInstrumentType.Feeder_Container);
 
